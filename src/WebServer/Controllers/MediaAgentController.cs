@@ -77,7 +77,7 @@ namespace GALLANIX.WebServer.Controllers
             DDBEnginesReq req = new DDBEnginesReq
             {
                 storagepolicy = new StoragePolicyEntity { storagePolicyId = storagePolicyId },
-                spCopy = new StoragePolicyCopyEntity { storagePolicyId = storagePolicyCopyId },
+                spCopy = new StoragePolicyCopyEntity { copyId = storagePolicyCopyId },
                 filterOptions = new AppMsg.ListOptions { propertyLevel = propertyLevel }
             };
             (int exeCode, ProcessingInfoBase retGenericResp) ret = ProcessMessageNoThrow(req, typeof(DDBEnginesResp),

@@ -1,0 +1,20 @@
+-- Tables of the CommServe database that the two DB contexts read and write.
+CREATE TABLE IF NOT EXISTS media_agents (media_agent_id integer PRIMARY KEY, name text NOT NULL, os_type text, deconfigured boolean NOT NULL DEFAULT false, has_webserver boolean NOT NULL DEFAULT false);
+CREATE TABLE IF NOT EXISTS registered_sites (cs_guid integer NOT NULL, media_agent_id integer NOT NULL REFERENCES media_agents, site_name text NOT NULL);
+CREATE TABLE IF NOT EXISTS fbr_media_agents (media_agent_id integer NOT NULL REFERENCES media_agents, os_type integer NOT NULL);
+CREATE TABLE IF NOT EXISTS sprov_luns (lun_id integer PRIMARY KEY, lun_name text NOT NULL, size_mb integer NOT NULL DEFAULT 0, array_id integer, host_name text, user_id integer, policy_id integer, expiry_date date);
+CREATE TABLE IF NOT EXISTS sprov_hosts (host_id integer PRIMARY KEY, host_name text NOT NULL, user_id integer, capabilities text);
+CREATE TABLE IF NOT EXISTS sprov_clients (client_id integer PRIMARY KEY, client_name text NOT NULL, user_id integer);
+CREATE TABLE IF NOT EXISTS sprov_arrays (array_id integer PRIMARY KEY, array_name text NOT NULL, family_id integer);
+CREATE TABLE IF NOT EXISTS sprov_storage_pools (pool_id integer PRIMARY KEY, pool_name text NOT NULL, array_id integer);
+CREATE TABLE IF NOT EXISTS sprov_policy_types (policy_type_id integer PRIMARY KEY, policy_type_name text NOT NULL);
+CREATE TABLE IF NOT EXISTS sprov_policies (policy_id integer PRIMARY KEY, policy_name text NOT NULL, policy_type_id integer);
+CREATE TABLE IF NOT EXISTS sprov_features (user_id integer NOT NULL, permission_id integer NOT NULL, feature_id integer NOT NULL);
+CREATE TABLE IF NOT EXISTS sprov_host_reports (family_id integer NOT NULL, host_name text NOT NULL, report text);
+CREATE TABLE IF NOT EXISTS sprov_identifiers (host_name text NOT NULL, identifier text NOT NULL);
+CREATE TABLE IF NOT EXISTS vm_snapshots (snapshot_id integer PRIMARY KEY, client_id integer NOT NULL, vm_name text, snapshot_name text);
+CREATE TABLE IF NOT EXISTS snap_clones (clone_id serial PRIMARY KEY, job_id serial, sm_snap_id integer, instance_id integer, user_id integer, reservation_days integer NOT NULL DEFAULT 0);
+CREATE TABLE IF NOT EXISTS snap_clone_volumes (clone_id integer NOT NULL REFERENCES snap_clones ON DELETE CASCADE, volume_name text NOT NULL);
+CREATE TABLE IF NOT EXISTS nas_snaps (snap_id integer PRIMARY KEY, client_id integer NOT NULL, snap_name text, volume_name text);
+CREATE TABLE IF NOT EXISTS region_mappings (copy_id integer NOT NULL, app_id integer NOT NULL DEFAULT 0, src_region_id integer NOT NULL, dst_region_id integer NOT NULL);
+CREATE TABLE IF NOT EXISTS replication_vendors (vendor_id integer PRIMARY KEY, vendor_name text NOT NULL);
