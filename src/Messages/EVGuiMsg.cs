@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Xml.Serialization;
 using CVWebServiceCore;
 using CvEntitiesMsg;
 
@@ -43,7 +44,11 @@ namespace EVGuiMsg
     public class CloudVMPowerManagementOperationReq : ProcessingInfoBase
     {
         public int hostId { get; set; }
+        // Written as its number, so that a value outside the enum still reaches the CommServe.
+        [XmlIgnore]
         public PowerOperationType operation { get; set; }
+        [XmlElement("operation")]
+        public int operationNumber { get => (int)operation; set => operation = (PowerOperationType)value; }
     }
 
     public class SetClientGroupCloudVMManagementInfoReq : ProcessingInfoBase
