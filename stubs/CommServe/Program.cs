@@ -218,7 +218,8 @@ ProcessingInfoBase ClientInfo(GetClientInfoReq r)
 
 ProcessingInfoBase ManageLuns(MMSProvManageLUNReq r)
 {
-    // Operations: 1 create, 2 delete, 3 map to hostName, 4 unmap, 5 edit name and size, 6 resolve to the logon user.
+    // Operations, as numbered in IntelliSnapController: 1 create, 2 delete, 3 map to hostName, 4 unmap,
+    // 5 edit name and size, 6 extend by sizeMB, 7 resolve to the logon user.
     var done = new List<MMSProvLUNInfo>();
     foreach (var l in r.luns)
     {
@@ -228,7 +229,7 @@ ProcessingInfoBase ManageLuns(MMSProvManageLUNReq r)
             lun = new MMSProvLUNInfo { lunId = store.luns.Select(x => x.lunId).DefaultIfEmpty().Max() + 1, lunName = l.lunName, sizeMB = l.sizeMB, arrayId = l.arrayId };
             store.luns.Add(lun);
         }
-        else if (lun == null || r.operation < 2 || r.operation > 6)
+        else if (lun == null || r.operation < 2 || r.operation > 7)
             return new MMSProvInfo { errorCode = 2, errorString = "No LUN operation " + r.operation + " on LUN " + l.lunId };
         else if (r.operation == 2)
             store.luns.Remove(lun);
@@ -239,6 +240,8 @@ ProcessingInfoBase ManageLuns(MMSProvManageLUNReq r)
             lun.lunName = l.lunName ?? lun.lunName;
             lun.sizeMB = l.sizeMB == 0 ? lun.sizeMB : l.sizeMB;
         }
+        else if (r.operation == 6)
+            lun.sizeMB += l.sizeMB;
         else
             lun.user = r.sprovInfo.sprovParam.sprovCommon.logonUser;
         done.Add(lun);
