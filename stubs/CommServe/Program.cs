@@ -145,7 +145,10 @@ ProcessingInfoBase Answer(object request)
             if (snap == null || r.operation < 1 || r.operation > 3)
                 return NotFound("Snap operation " + r.operation + " on snap", r.smSnapId);
             if (r.operation == 3)
+            {
                 store.snaps.Remove(snap);
+                store.volumes.RemoveAll(v => v.smSnapId == snap.smSnapId);
+            }
             else
                 snap.status = r.operation == 1 ? "Mounted" : "Unmounted";
             return new CVGuiMsg.GenericResp();
