@@ -20,6 +20,11 @@ namespace Backend.Tests
         public static readonly WebApplicationFactory<Program> Factory = new WebApplicationFactory<Program>();
         private static readonly HttpClient client = Create();
 
+        // Explicit, so that the tables are emptied before the first Sql call of any test.
+        static Server()
+        {
+        }
+
         private static HttpClient Create()
         {
             var c = Factory.CreateClient();
