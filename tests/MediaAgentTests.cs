@@ -12,10 +12,11 @@ namespace Backend.Tests
     public class MediaAgentTests
     {
         [Fact]
-        public void DeduplicationEnginesFilterByStoragePolicy()
+        public void DeduplicationEnginesFilterByStoragePolicyAndCopy()
         {
             var engines = Get("DeduplicationEngines?StoragePolicyId=2").GetProperty("engines");
             Assert.Equal(new[] { 31 }, Ints(engines, "storeId"));
+            Assert.Equal(new[] { 31 }, Ints(Get("DeduplicationEngines?StoragePolicyCopyId=21").GetProperty("engines"), "storeId"));
         }
 
         [Fact]
@@ -93,6 +94,8 @@ namespace Backend.Tests
             // Through ProcessMessageNoThrow and the controller's helper, and through a handler.
             Assert.Equal(2, Error(Call(HttpMethod.Get, "MediaAgentForLibrary?LibraryId=99")));
             Assert.Equal(2, Error(Call(HttpMethod.Delete, "MediaAgent/2")));
+            // The EVGui form of the reply, through the cloud VM info read.
+            Assert.Equal(2, Error(Call(HttpMethod.Get, "MediaAgent/99/CloudVMPowerManagement")));
         }
 
         [Fact]

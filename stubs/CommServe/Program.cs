@@ -36,6 +36,9 @@ CVGuiMsg.GenericResp Error(string text) => new CVGuiMsg.GenericResp { errorCode 
 
 CVGuiMsg.GenericResp NotFound(string what, object id) => Error(what + " " + id + " does not exist");
 
+// The cloud VM management requests are answered with the EVGui form of the error reply.
+EVGuiMsg.GenericResp EvNotFound(string what, object id) => new EVGuiMsg.GenericResp { errorCode = 2, errorMessage = what + " " + id + " does not exist" };
+
 List<MediaAgentInfo> OnOS(string osType) => store.mediaAgents.Where(m => m.osType == osType).ToList();
 
 ProcessingInfoBase Answer(object request)
@@ -90,12 +93,12 @@ ProcessingInfoBase Answer(object request)
         case SetCloudVMManagementInfoReq r:
             ma = store.mediaAgents.FirstOrDefault(m => m.mediaAgentId == r.hostId);
             if (ma == null)
-                return new EVGuiMsg.GenericResp { errorCode = 2, errorMessage = "MediaAgent " + r.hostId + " does not exist" };
+                return EvNotFound("MediaAgent", r.hostId);
             ma.cloudVM = r.cloudVM;
             return new EVGuiMsg.GenericResp();
         case GetCloudVMManagementInfoReq r:
             ma = store.mediaAgents.FirstOrDefault(m => m.mediaAgentId == r.hostId);
-            return ma == null ? NotFound("MediaAgent", r.hostId) : new GetCloudVMManagementInfoResp { hostId = r.hostId, cloudVM = ma.cloudVM };
+            return ma == null ? EvNotFound("MediaAgent", r.hostId) : new GetCloudVMManagementInfoResp { hostId = r.hostId, cloudVM = ma.cloudVM };
         case CloudVMPowerManagementOperationReq r:
             ma = store.mediaAgents.FirstOrDefault(m => m.mediaAgentId == r.hostId);
             if (ma?.cloudVM == null || !Enum.IsDefined(r.operation))
@@ -108,7 +111,7 @@ ProcessingInfoBase Answer(object request)
         case SetClientGroupCloudVMManagementInfoReq r:
             group = store.clientGroups.FirstOrDefault(g => g.clientGroupId == r.clientGroupId);
             if (group == null)
-                return new EVGuiMsg.GenericResp { errorCode = 2, errorMessage = "Client group " + r.clientGroupId + " does not exist" };
+                return EvNotFound("Client group", r.clientGroupId);
             group.cloudVM = r.cloudVM;
             return new EVGuiMsg.GenericResp();
         case MMSMSetArrayDetailsReq r:

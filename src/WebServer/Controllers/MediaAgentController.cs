@@ -300,7 +300,7 @@ namespace GALLANIX.WebServer.Controllers
             catch (Exception excp)
             {
                 this.Logger.Write(Severity.Error, excp, "CVWebHandler.Storage.GetMediaAgentList", 151);
-                return null;
+                throw new HandlerException(HandlerError.Unknown, -1, excp.Message, excp, "CVWebHandler.Storage.GetMediaAgentList", 152);
             }
             // Only a nonzero exeCode consults the helper, and that helper throws only for a
             // CVGuiMsg.GenericResp. In every other case execution reaches the return.
@@ -332,7 +332,7 @@ namespace GALLANIX.WebServer.Controllers
             catch (Exception excp)
             {
                 this.Logger.Write(Severity.Error, excp, "CVWebHandler.Storage.getMediaAgents", 177);
-                return null;
+                throw new HandlerException(HandlerError.Unknown, -1, excp.Message, excp, "CVWebHandler.Storage.getMediaAgents", 178);
             }
 
             // Only a WARegisteredSitesResp reply survives this cast; any other type gives a null
@@ -597,10 +597,11 @@ namespace GALLANIX.WebServer.Controllers
             {
                 hostId = mediaAgentId
             };
-            // The helper below reacts only to CVGuiMsg.GenericResp. Any other reply, including
-            // EVGuiMsg.GenericResp, gives null from the cast on return.
+            // The helpers below throw for a CVGuiMsg or EVGuiMsg GenericResp reply. Any other reply
+            // gives null from the cast on return.
             var ret = ProcessMessageNoThrow(req, typeof(GetCloudVMManagementInfoResp), typeof(EVGuiMsg.GenericResp), LoggedInUserId, CurrentLocaleId, "GetCloudVMManagementInfoResp", 356);
             HandleCVGuiGenericErrorMessage("GetCloudVMManagementInfoForMA", ret.retGenericResp, desc);
+            HandleEvGuiGenericErrorMessage("GetCloudVMManagementInfoForMA", ret.retGenericResp, desc);
 
             return ret.retGenericResp as GetCloudVMManagementInfoResp;
         }
