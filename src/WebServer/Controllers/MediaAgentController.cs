@@ -49,12 +49,10 @@ namespace GALLANIX.WebServer.Controllers
         public MediaAgentController(IServiceProvider provider) : base(provider)
         {
             serviceProvider = provider;
-            int iLoggedInUserId = 0;
             Guid processToken = Guid.Empty;
             string userAlias = null;
-            WebSessionInfo.GetLoggedInUserInfo(ref processToken, ref iLoggedInUserId, ref userAlias);
-            LoggedInUserId = iLoggedInUserId;
-            CurrentLocaleId = (int)(WebSessionInfo.LocaleId);
+            WebSessionInfo.GetLoggedInUserInfo(ref processToken, ref LoggedInUserId, ref userAlias);
+            CurrentLocaleId = WebSessionInfo.LocaleId;
         }
         #region API Implementations
 
@@ -306,7 +304,7 @@ namespace GALLANIX.WebServer.Controllers
             // CVGuiMsg.GenericResp. In every other case execution reaches the return.
             if (exeCode != 0)
             {
-                this.HandleCVGuiGenericErrorMessage("CVWebHandler.Storage.GetMediaAgentList", retGenericResp as CVGuiMsg.GenericResp, "GetMediaAgentList error");
+                this.HandleCVGuiGenericErrorMessage("CVWebHandler.Storage.GetMediaAgentList", retGenericResp, "GetMediaAgentList error");
             }
             // A reply of any type other than AppMsg.GenericEntityResp becomes a null body here.
             return Ok(retGenericResp as AppMsg.GenericEntityResp);
@@ -424,9 +422,8 @@ namespace GALLANIX.WebServer.Controllers
         [Route("MediaAgent/{mediaAgentId}")]
         public IActionResult DeleteMediaAgent(int mediaAgentId)
         {
-            bool forceDelete = false;
             // forceDelete stays false unless the query sets it.
-            forceDelete = GetConvertParameter<bool>("forceDelete", false);
+            bool forceDelete = GetConvertParameter<bool>("forceDelete", false);
             return Ok(new CVWebHandlerStorage().DeleteMediaAgent(mediaAgentId, forceDelete, LoggedInUserId, CurrentLocaleId));
         }
         #endregion // DeleteMediaAgent
@@ -457,7 +454,7 @@ namespace GALLANIX.WebServer.Controllers
         {
             // desc is the fallback text when the decoded error has no string. It is also the
             // message for the -1 case.
-            string szError = string.Empty, szMessage = string.Empty, desc = "Failed to process request to get MediaAgents for DDB";
+            string szError = string.Empty, desc = "Failed to process request to get MediaAgents for DDB";
             // The request is fixed and nothing from the query string changes it.
             GetMAListOfWinAndUnixReq req = new GetMAListOfWinAndUnixReq
             {
@@ -505,7 +502,7 @@ namespace GALLANIX.WebServer.Controllers
         /// <returns></returns>
         public GetMediaAgentListWCResp GetMediaAgentList(int LoggedInUserId, int CurrentLocaleId, int mountPathId)
         {
-            string szError = string.Empty, szMessage = string.Empty, desc = "Failed to process request to get the list of MediaAgents";
+            string desc = "Failed to process request to get the list of MediaAgents";
             GetMediaAgentListWCReq req = new GetMediaAgentListWCReq
             {
                 mountPathId = mountPathId
@@ -533,7 +530,7 @@ namespace GALLANIX.WebServer.Controllers
         /// <returns></returns>
         public GetMediaAgentListWCResp GetMediaAgentListForLibrary(int LoggedInUserId, int CurrentLocaleId, int libraryId)
         {
-            string szError = string.Empty, szMessage = string.Empty, desc = "Failed to process request to get the list of MediaAgents for a given library";
+            string desc = "Failed to process request to get the list of MediaAgents for a given library";
             GetMediaAgentListForLibraryReq req = new GetMediaAgentListForLibraryReq
             {
                 library = new LibraryEntity { libraryId = libraryId },
@@ -560,7 +557,7 @@ namespace GALLANIX.WebServer.Controllers
         /// <returns></returns>
         public EVGuiMsg.GenericResp CloudVMManagementOperationForMA(int LoggedInUserId, int CurrentLocaleId, int mediaAgentId, int OperationType)
         {
-            string szError = string.Empty, szMessage = string.Empty, desc = "Failed to send power operation request for the MediaAgent.";
+            string desc = "Failed to send power operation request for the MediaAgent.";
             // PowerOperationType comes from a plain int cast. C# keeps values that match no named
             // member, so any integer in the URL reaches the request unchanged; no range check
             // happens here.
@@ -592,7 +589,7 @@ namespace GALLANIX.WebServer.Controllers
         /// <returns></returns>
         public GetCloudVMManagementInfoResp GetCloudVMManagementInfoResp(int LoggedInUserId, int CurrentLocaleId, int mediaAgentId)
         {
-            string szError = string.Empty, szMessage = string.Empty, desc = "Failed to get Cloud VM Management information for the MediaAgent.";
+            string desc = "Failed to get Cloud VM Management information for the MediaAgent.";
             GetCloudVMManagementInfoReq req = new GetCloudVMManagementInfoReq
             {
                 hostId = mediaAgentId
@@ -618,7 +615,7 @@ namespace GALLANIX.WebServer.Controllers
         /// <returns>return ProcessingInfoBase represents the http response</returns>
         public GetMediaAgentsResponse GetMediaAgentsXML(int LoggedInUserId, int CurrentLocaleId, MediaAgentFilterType eMediaAgentFilterType)
         {
-            string szError = string.Empty, szMessage = string.Empty, desc = "Get GetMediaAgents request processing failed";
+            string szError = string.Empty, desc = "Get GetMediaAgents request processing failed";
             GetMediaAgentsRequest req = new GetMediaAgentsRequest
             {
                 filterType = eMediaAgentFilterType
@@ -662,7 +659,7 @@ namespace GALLANIX.WebServer.Controllers
         /// <returns>return ProcessingInfoBase represents the http response</returns>
         public GetMediaAgentInfoWCResp GetMediaAgentInfo(int LoggedInUserId, int CurrentLocaleId, string mediaAgentName)
         {
-            string szError = string.Empty, szMessage = string.Empty, desc = "Failed to process request to get MediaAgent  properties";
+            string desc = "Failed to process request to get MediaAgent  properties";
             GetMediaAgentInfoWCReq req = new GetMediaAgentInfoWCReq
             {
                 mediaAgentName = mediaAgentName
