@@ -185,7 +185,7 @@ namespace GALLANIX.WebServer.Controllers
         [Route("MediaAgent/{mediaAgentId}/CloudVMPowerManagement")]
         public IActionResult GetCloudVMManagementInfoForMA(int mediaAgentId)
         {
-            return Ok(GetCloudVMManagementInfoResp(LoggedInUserId, CurrentLocaleId, mediaAgentId));
+            return Ok(GetCloudVMManagementInfoForMA(LoggedInUserId, CurrentLocaleId, mediaAgentId));
         }
 
         #endregion
@@ -289,10 +289,10 @@ namespace GALLANIX.WebServer.Controllers
             ProcessingInfoBase retGenericResp = null;
             // GetService returns null when ICVMediaManagementDbContext is not registered. The call
             // below then throws inside the try and is logged like any other failure.
-            var storageWebHandlerDB = serviceProvider.GetService<ICVMediaManagementDbContext>();
+            var storageDbContext = serviceProvider.GetService<ICVMediaManagementDbContext>();
             try
             {
-                retGenericResp = storageWebHandlerDB.GetMediaAgents(LoggedInUserId, CurrentLocaleId,
+                retGenericResp = storageDbContext.GetMediaAgents(LoggedInUserId, CurrentLocaleId,
                     flagExtendedInfo, flagExcludeDeconfiguredMAs, includeOnlyMAWithWebserver, ref exeCode, ref exeMessage);
             }
             catch (Exception excp)
@@ -322,10 +322,10 @@ namespace GALLANIX.WebServer.Controllers
             ProcessingInfoBase retGenericResp = null;
 
             // Resolution failures land in the catch, as in GetMediaAgents.
-            var storageWebHandlerDB = serviceProvider.GetService<ICVMediaManagementDbContext>();
+            var storageDbContext = serviceProvider.GetService<ICVMediaManagementDbContext>();
             try
             {
-                retGenericResp = storageWebHandlerDB.GetMediaAgents(csGUID);
+                retGenericResp = storageDbContext.GetMediaAgents(csGUID);
             }
             catch (Exception excp)
             {
@@ -397,7 +397,7 @@ namespace GALLANIX.WebServer.Controllers
             // argument.
             ProcessingInfoBase retGenericResp = null;
             var osType = GetConvertParameter<OSType>("osType");
-            Logger.Write(Severity.Information, "Request for FBRMA list request os type [" + osType.ToString() + "]. Processing...", "GetFBRMAList", 213);
+            Logger.Write(Severity.Info, "Request for FBRMA list request os type [" + osType.ToString() + "]. Processing...", "GetFBRMAList", 213);
             try
             {
                 var storageDbContext = serviceProvider.GetService<ICVMediaManagementDbContext>();
@@ -587,7 +587,7 @@ namespace GALLANIX.WebServer.Controllers
         /// <param name="CurrentLocaleId"></param>
         /// <param name="mediaAgentId"></param>
         /// <returns></returns>
-        public GetCloudVMManagementInfoResp GetCloudVMManagementInfoResp(int LoggedInUserId, int CurrentLocaleId, int mediaAgentId)
+        public GetCloudVMManagementInfoResp GetCloudVMManagementInfoForMA(int LoggedInUserId, int CurrentLocaleId, int mediaAgentId)
         {
             string desc = "Failed to get Cloud VM Management information for the MediaAgent.";
             GetCloudVMManagementInfoReq req = new GetCloudVMManagementInfoReq
@@ -685,16 +685,16 @@ namespace GALLANIX.WebServer.Controllers
             // errorCode is 0. That case throws -1 with "Unexpected Error". Any other reply type,
             // or null, falls through without effect, so callers pair this with an "as" cast of the
             // typed reply and return that.
-            if (message is CVGuiMsg.GenericResp respMediaAgentInfo)
+            if (message is CVGuiMsg.GenericResp genericResp)
             {
                 int errorCode = 0;
                 string szError = string.Empty;
-                if (respMediaAgentInfo != null && respMediaAgentInfo.errorCode != 0)
+                if (genericResp != null && genericResp.errorCode != 0)
                 {
-                    szError = respMediaAgentInfo.errorMessage;
+                    szError = genericResp.errorMessage;
                     if (string.IsNullOrEmpty(szError))
                         szError = defaultErrorMessage;
-                    errorCode = respMediaAgentInfo.errorCode;
+                    errorCode = genericResp.errorCode;
                     Logger.Write(Severity.Error, szError, func, 434);
                     throw new HandlerException(HandlerError.Unknown, errorCode, szError, null, "HandleCVGuiGenericErrorMessage", 435);
                 }
@@ -712,16 +712,16 @@ namespace GALLANIX.WebServer.Controllers
         {
             // This has the same contract as HandleCVGuiGenericErrorMessage, but only for
             // EVGuiMsg.GenericResp. A CVGuiMsg reply passes through here untouched.
-            if (message is EVGuiMsg.GenericResp respMediaAgentInfo)
+            if (message is EVGuiMsg.GenericResp genericResp)
             {
                 int errorCode = 0;
                 string szError = string.Empty;
-                if (respMediaAgentInfo != null && respMediaAgentInfo.errorCode != 0)
+                if (genericResp != null && genericResp.errorCode != 0)
                 {
-                    szError = respMediaAgentInfo.errorMessage;
+                    szError = genericResp.errorMessage;
                     if (string.IsNullOrEmpty(szError))
                         szError = defaultErrorMessage;
-                    errorCode = respMediaAgentInfo.errorCode;
+                    errorCode = genericResp.errorCode;
                     Logger.Write(Severity.Error, szError, func, 460);
                     throw new HandlerException(HandlerError.Unknown, errorCode, szError, null, "HandleEvGuiGenericErrorMessage", 461);
                 }

@@ -4,7 +4,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 
 namespace GALLANIX.WebServer.Services
 {
-    public enum Severity { Info, Information, Error }
+    public enum Severity { Info, Error }
 
     /// <summary>
     /// Writes the controllers' log lines, with the function and line they name, to the host's logging.
