@@ -53,7 +53,7 @@ namespace GALLANIX.WebService.Controllers
 
            // The session id is received but only the user id and name are kept.
            base.WebSessionInfo.GetLoggedInUserInfo(out sessionId, out LoggedInUserId, out LoggedInUsername);
-           CurrentLocaleId = (int) base.WebSessionInfo.LocaleId;
+           CurrentLocaleId = base.WebSessionInfo.LocaleId;
            this.serviceProvider = provider;
         }
 
@@ -90,10 +90,10 @@ namespace GALLANIX.WebService.Controllers
             // look for passwords in the config values
             foreach (var config in req.configs.configList)
             {
-                // The enum member is cast through int, so this matches on the underlying number.
+                // The enum member is cast, so this matches on the underlying number.
                 // It holds only while PASSWORD in EVGuiMsg.eValueType and the password member of
                 // MMSMConfigValueType share the same value.
-                if ((MMSMConfigValueType)(int)EVGuiMsg.eValueType.PASSWORD == config.type)
+                if ((MMSMConfigValueType)EVGuiMsg.eValueType.PASSWORD == config.type)
                 {
                     // The client sends line breaks as the two characters backslash and n, and this
                     // turns them back into real newlines before encryption. For example, the five
@@ -370,7 +370,6 @@ namespace GALLANIX.WebService.Controllers
             // The operation id in the request selects the listing of LUNs available for import.
             provParam.operation = (int)StorageProvisioningMsg.eSProvOperationID.SOP_LUNS_TO_IMPORT;
             provCommon.logonUser = new UserEntity();
-            provCommon.logonUser = new UserEntity();
             provCommon.logonUser.userId = LoggedInUserId;
             provParam.sprovCommon = provCommon; 
             req.sprovParam = provParam;
@@ -594,7 +593,7 @@ namespace GALLANIX.WebService.Controllers
         {
             Logger.Write(WebServer.Services.Severity.Info, "Request to GetHostReport.", "GetHostReport", 484);
 
-            MMSProvRegHostReportsInfo resp = new MMSProvRegHostReportsInfo();
+            MMSProvRegHostReportsInfo resp = null;
 
             IIntelliSnapDbContext context;
 
@@ -688,9 +687,7 @@ namespace GALLANIX.WebService.Controllers
         {
             Logger.Write(WebServer.Services.Severity.Info, "Request to GetPoliciesList.", "GetPoliciesList", 560);
 
-            // The new instance is replaced by the data context result and only recreated when that
-            // result is null.
-            MMSProvPolicyInfo resp = new MMSProvPolicyInfo();
+            MMSProvPolicyInfo resp = null;
 
             IIntelliSnapDbContext context;
 
@@ -714,7 +711,7 @@ namespace GALLANIX.WebService.Controllers
         {
             Logger.Write(WebServer.Services.Severity.Info, "Request to GetListPolicyTypeReq.", "GetListPolicyTypeReq", 578);
 
-            MMSProvAllocationPolicyTypeList resp = new MMSProvAllocationPolicyTypeList();
+            MMSProvAllocationPolicyTypeList resp = null;
 
             IIntelliSnapDbContext context;
 
@@ -819,11 +816,11 @@ namespace GALLANIX.WebService.Controllers
         [HttpPost("getSnapShots")]
         public IActionResult GetSnapShots([FromBody]GetVMSnapshotReq request)
         {
-            IIntelliSnapDbContext profileService = serviceProvider.GetService<IIntelliSnapDbContext>();
+            IIntelliSnapDbContext context = serviceProvider.GetService<IIntelliSnapDbContext>();
             
             Logger.Write(WebServer.Services.Severity.Info, "Request to GetSnapShots.", "GetSnapShots", 672);
 
-            GetVMSnapshotResp response = profileService.GetSnapShots(LoggedInUserId, CurrentLocaleId, request);
+            GetVMSnapshotResp response = context.GetSnapShots(LoggedInUserId, CurrentLocaleId, request);
 
             return Ok(response);
         }
@@ -831,7 +828,7 @@ namespace GALLANIX.WebService.Controllers
         [HttpPost("Snaps/Clones")]
         public IActionResult CreateSnapClone([FromBody]SnapCloneOperationRequest request)
         {
-            IIntelliSnapDbContext profileService = serviceProvider.GetService<IIntelliSnapDbContext>();
+            IIntelliSnapDbContext context = serviceProvider.GetService<IIntelliSnapDbContext>();
 
             Logger.Write(WebServer.Services.Severity.Info, "Request to CreateSnapClone.", "CreateSnapClone", 683);
 
@@ -841,7 +838,7 @@ namespace GALLANIX.WebService.Controllers
 
             // Create, delete and extend all make this same call with the same arguments. The HTTP
             // verb is not passed on, so the operation depends on what the request body carries.
-            SnapCloneOperationResponse response = profileService.SnapCloneOperation(LoggedInUserId, CurrentLocaleId, request);
+            SnapCloneOperationResponse response = context.SnapCloneOperation(LoggedInUserId, CurrentLocaleId, request);
 
             return Ok(response);
         }
@@ -853,14 +850,14 @@ namespace GALLANIX.WebService.Controllers
         [HttpDelete("Snaps/Clones")]
         public IActionResult DeleteSnapClone([FromBody]SnapCloneOperationRequest request)
         {
-            IIntelliSnapDbContext profileService = serviceProvider.GetService<IIntelliSnapDbContext>();
+            IIntelliSnapDbContext context = serviceProvider.GetService<IIntelliSnapDbContext>();
 
             Logger.Write(WebServer.Services.Severity.Info, "Request to get DeleteSnapClone.", "DeleteSnapClone", 696);
 
             request.userId = new UserEntity();
             request.userId.userId = LoggedInUserId;
 
-            SnapCloneOperationResponse response = profileService.SnapCloneOperation(LoggedInUserId, CurrentLocaleId, request);
+            SnapCloneOperationResponse response = context.SnapCloneOperation(LoggedInUserId, CurrentLocaleId, request);
 
             return Ok(response);
         }
@@ -868,14 +865,14 @@ namespace GALLANIX.WebService.Controllers
         [HttpPut("Snaps/Clones")]
         public IActionResult ExtendCloneReservation([FromBody]SnapCloneOperationRequest request)
         {
-            IIntelliSnapDbContext profileService = serviceProvider.GetService<IIntelliSnapDbContext>();
+            IIntelliSnapDbContext context = serviceProvider.GetService<IIntelliSnapDbContext>();
 
             Logger.Write(WebServer.Services.Severity.Info, "Request to ExtendCloneReservation.", "ExtendCloneReservation", 709);
 
             request.userId = new UserEntity();
             request.userId.userId = LoggedInUserId;
 
-            SnapCloneOperationResponse response = profileService.SnapCloneOperation(LoggedInUserId, CurrentLocaleId, request);
+            SnapCloneOperationResponse response = context.SnapCloneOperation(LoggedInUserId, CurrentLocaleId, request);
 
             return Ok(response);
         }
@@ -905,8 +902,8 @@ namespace GALLANIX.WebService.Controllers
                 request.cloneJobId = cloneJobId;
                 request.flags = 1;
             }
-            IIntelliSnapDbContext profileService = serviceProvider.GetService<IIntelliSnapDbContext>();
-            GetVolumesOfSnapCloneResponse response = profileService.GetVolumesOfSnapClone(LoggedInUserId, CurrentLocaleId, request);
+            IIntelliSnapDbContext context = serviceProvider.GetService<IIntelliSnapDbContext>();
+            GetVolumesOfSnapCloneResponse response = context.GetVolumesOfSnapClone(LoggedInUserId, CurrentLocaleId, request);
 
             return Ok(response);
         }
@@ -1040,11 +1037,11 @@ namespace GALLANIX.WebService.Controllers
         [HttpPost("getNASClientSnaps")]
         public IActionResult GetNASClientSnaps([FromBody]NASGenericReq request)
         {
-                IIntelliSnapDbContext profileService = serviceProvider.GetService<IIntelliSnapDbContext>();
+                IIntelliSnapDbContext context = serviceProvider.GetService<IIntelliSnapDbContext>();
                 
                 Logger.Write(WebServer.Services.Severity.Info, "Request to ExtendCloneReservation.", "GetNASClientSnaps", 864);
 
-                NASClientSnapsResp response = profileService.GetNASClientSnaps(LoggedInUserId, CurrentLocaleId, request);
+                NASClientSnapsResp response = context.GetNASClientSnaps(LoggedInUserId, CurrentLocaleId, request);
 
                 return Ok(response);
         }
@@ -1063,11 +1060,11 @@ namespace GALLANIX.WebService.Controllers
         [HttpPost("Renew")]
         public IActionResult RenewLuns([FromBody]StorageProvisioningMsg.MMSProvInfo request)
         {
-            IIntelliSnapDbContext profileService = serviceProvider.GetService<IIntelliSnapDbContext>();
+            IIntelliSnapDbContext context = serviceProvider.GetService<IIntelliSnapDbContext>();
 
             Logger.Write(WebServer.Services.Severity.Info, "Request to ExtendCloneReservation.", "RenewLuns", 884);
 
-            StorageProvisioningMsg.MMSProvInfo response = profileService.RenewLuns(LoggedInUserId, CurrentLocaleId, request);
+            StorageProvisioningMsg.MMSProvInfo response = context.RenewLuns(LoggedInUserId, CurrentLocaleId, request);
 
             return Ok(response);
         }
